@@ -46,7 +46,7 @@ public class IAPManager : MonoBehaviour, IStoreListener {
 	arrayPriceText[2].text = GameSetting.localPriceArray[5];
 	arrayPriceText[3].text = GameSetting.localPriceArray[6];
 	arrayPriceText[4].text = GameSetting.localPriceArray[7];
-	arrayPriceText[5].text = GameSetting.localPriceArray[7];
+	arrayPriceText[5].text = GameSetting.localPriceArray[8];
 
 	}
 
@@ -162,7 +162,7 @@ public class IAPManager : MonoBehaviour, IStoreListener {
 			GameConstan.AddGem(2500);
 				SoundManager.instance.Sound_BuyIAP ();
 			break;
-		case "btnBuyStarterPack":
+		case "com.renvevan.coffeejuicesoda1.beststarterpack":
 			GameConstan.AddCoin(4000);
 			GameConstan.AddGem(25);
 			PlayerPrefs.SetInt ("is_buy_starter_pack", 1);
@@ -309,6 +309,11 @@ public class IAPManager : MonoBehaviour, IStoreListener {
 		{
 			Debug.Log(string.Format("Success Purchase: Product: '{0}'", args.purchasedProduct.definition.id));
 				addCoinGem("com.renvevan.coffeejuicesoda1.souschefpack");
+		}
+		else if (String.Equals(args.purchasedProduct.definition.id, "com.renvevan.coffeejuicesoda1.beststarterpack", StringComparison.Ordinal))
+		{
+			Debug.Log(string.Format("Success Purchase: Product: '{0}'", args.purchasedProduct.definition.id));
+			addCoinGem("com.renvevan.coffeejuicesoda1.beststarterpack");
 		}
 		else
 		{
