@@ -7,8 +7,8 @@ using System.Linq;
 
 namespace UnityEngine.Purchasing {
 	public enum ProductType { Consumable, NonConsumable, Subscription }
-	public enum PurchaseProcessingResult { Complete, Pending }
-	public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable }
+	public enum PurchaseProcessingResult { Complete }
+	public enum InitializationFailureReason { NoProductsAvailable }
 	public enum PurchaseFailureReason { PaymentDeclined }
 
 	public static class AppleAppStore { public const string Name = "AppleAppStore"; }
