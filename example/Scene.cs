@@ -16,7 +16,7 @@ public static class Scene {
 
 	// Opens the coin shop ("coins") or the life shop ("life"); the store answers on the next frame.
 	public static MonoBehaviour Open(string name) {
-		Host.RunFrame();
+		Host.RunFrame(); // the scene before finishes its pending frame (a store's answer) before it is unloaded
 		SceneManager.LoadScene("Shop");
 		new GameObject("EventSystem").AddComponent<EventSystem>();
 		SoundManager sound = new GameObject("SoundManager").AddComponent<SoundManager>();
